@@ -103,6 +103,11 @@ namespace AppCore
         public static String AboutPageTitle = "About This App";
         public static String AboutPageTabTitle = "About";
 
+        public static int vcSearch = 3;
+        public static String SearchPageUrl = Settings.SiteBaseUrl + "Search.aspx?nlid=" + Settings.NLID;
+        public static String SearchPageTitle = "Spectroscopy - Search";
+        public static String SearchPageTabTitle = "Search";
+
         #endregion
 
         #region Data

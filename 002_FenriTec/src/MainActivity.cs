@@ -14,8 +14,8 @@ using Android.Widget;
 namespace FenriTec
 {
 	/// <summary>
-	/// Hosts the three web tabs and owns the slide-up share panel; its static fields are shared
-	/// state read by every tab activity, so only one instance is expected at a time.
+	/// Hosts the three web tabs and the search tab, and owns the slide-up share panel; its static
+	/// fields are shared state read by every tab activity, so only one instance is expected at a time.
 	/// </summary>
 	[Activity (Label = "Spectroscopy", MainLauncher = true)]
 	public class MainActivity : TabActivity
@@ -101,6 +101,16 @@ namespace FenriTec
 				aboutUrl,
 				AppCore.Settings.AboutPageTitle
 			  );
+		
+			CreateTab (
+				typeof(SearchActivity),
+				"search_activity",
+			    AppCore.Settings.SearchPageTabTitle,
+				Resource.Drawable.TabSearch,
+				AppCore.Settings.vcSearch,
+				AppCore.Settings.SearchPageUrl,
+				AppCore.Settings.SearchPageTitle
+			  );
 
 			// The child index must equal the vc value passed to each tab, or clicks switch to one
 			// tab while the reload check compares against another.
@@ -119,6 +129,12 @@ namespace FenriTec
 			TabHost.TabWidget.GetChildAt(AppCore.Settings.vcAbout).Click += delegate
 			{
 				TabHost.SetCurrentTabByTag("about_activity");
+				TabChange();
+			};
+
+			TabHost.TabWidget.GetChildAt(AppCore.Settings.vcSearch).Click += delegate
+			{
+				TabHost.SetCurrentTabByTag("search_activity");
 				TabChange();
 			};
 

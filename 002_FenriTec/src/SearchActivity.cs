@@ -90,9 +90,12 @@ namespace FenriTec
 			// email
 			
 			uiBtnEmail = FindViewById<TextView>(Resource.Id.btnEmail);
-			// Empty handler, so the share button on this screen does nothing when tapped.
 			uiBtnEmail.Click += delegate 
 			{ 
+				MainActivity.AnimateViewOverlay(true);
+				
+				AppCore.Settings.ShareUrl = uiWebView.Url;
+				AppCore.Settings.ShareTitle = uiWebView.Title;
 			};
 			
 			// search
@@ -212,7 +215,8 @@ namespace FenriTec
 				return;
 			}
 			
-			string url = string.Empty;
+			string type = uiRadioNews.Checked ? "news" : uiRadioProducts.Checked ? "products" : "suppliers";
+			string url = AppCore.Settings.SearchPageUrl + "&type=" + type + "&term=" + Java.Net.URLEncoder.Encode(term);
 			
 			// Blanks the WebView first so old results are not shown while the next page loads.
 			uiWebView.LoadUrl("about:blank");
