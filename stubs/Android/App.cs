@@ -235,7 +235,9 @@ namespace Android.Content.Res
 		public Drawable GetDrawable(int id)
 		{
 			string path = Path.Combine(AppContext.BaseDirectory, "Resources", "drawable", ResourceIdManager.NameOf("Drawable", id) + ".png");
-			return new Drawable { Bytes = File.ReadAllBytes(path) };
+			if (!File.Exists(path))
+				throw new FileNotFoundException("No drawable " + path);
+			return new Drawable();
 		}
 	}
 }

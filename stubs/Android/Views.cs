@@ -59,8 +59,6 @@ namespace Android.Views
 		public ViewGroup Parent { get; internal set; }
 		public ViewStates Visibility { get; set; }
 		public ViewGroup.LayoutParams LayoutParameters { get; set; } = new ViewGroup.LayoutParams();
-		public Animation Animation { get; private set; }
-		public Color BackgroundColor { get; private set; }
 
 		/// <summary>The layout's height; match_parent takes the parent's, the screen's is 800.</summary>
 		public int Height => height ?? Parent?.Height ?? 800;
@@ -81,9 +79,19 @@ namespace Android.Views
 			return args.Handled;
 		}
 
-		public void SetBackgroundColor(Color color) => BackgroundColor = color;
-		public void StartAnimation(Animation animation) => Animation = animation;
-		public void ClearAnimation() => Animation = null;
+		/// <summary>Nothing is drawn, so colours, animations and focus change nothing.</summary>
+		public void SetBackgroundColor(Color color)
+		{
+		}
+
+		public void StartAnimation(Animation animation)
+		{
+		}
+
+		public void ClearAnimation()
+		{
+		}
+
 		public void ClearFocus()
 		{
 		}
@@ -171,9 +179,9 @@ namespace Android.Views.Animations
 
 	public class TranslateAnimation : Animation
 	{
-		public float ToYDelta { get; }
-
-		public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) => ToYDelta = toYDelta;
+		public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta)
+		{
+		}
 	}
 }
 
@@ -193,22 +201,23 @@ namespace Android.Widget
 	{
 		public new class LayoutParams : MarginLayoutParams
 		{
-			public List<LayoutRules> Rules { get; } = new List<LayoutRules>();
-
 			public LayoutParams(ViewGroup.LayoutParams source)
 			{
 			}
 
-			public void AddRule(LayoutRules verb) => Rules.Add(verb);
+			public void AddRule(LayoutRules verb)
+			{
+			}
 		}
 	}
 
 	public class TextView : View
 	{
 		public string Text { get; set; }
-		public float TextSize { get; private set; }
 
-		public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
+		public void SetTextSize(ComplexUnitType unit, float size)
+		{
+		}
 	}
 
 	public class EditText : TextView
@@ -313,9 +322,10 @@ namespace Android.Webkit
 		public bool BuiltInZoomControls { get; set; }
 		public bool UseWideViewPort { get; set; }
 		public bool LoadWithOverviewMode { get; set; }
-		public bool SupportZoom { get; private set; }
 
-		public void SetSupportZoom(bool support) => SupportZoom = support;
+		public void SetSupportZoom(bool support)
+		{
+		}
 	}
 
 	public class WebViewClient
@@ -398,7 +408,6 @@ namespace Android.Graphics.Drawables
 {
 	public class Drawable
 	{
-		internal byte[] Bytes;
 	}
 }
 
