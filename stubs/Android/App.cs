@@ -31,12 +31,10 @@ namespace Android
 		/// <summary>Intents the app handed to other apps (e-mail, browser, dialer...).</summary>
 		public static readonly List<Intent> StartedOutside = new List<Intent>();
 
-		internal static Assembly App;
-
 		/// <summary>Starts the activity that the app marks MainLauncher = true, as Android does.</summary>
 		public static Activity Launch(Assembly app)
 		{
-			App = app;
+			ResourceIdManager.Resource = app.GetTypes().First(t => t.Name == "Resource" && !t.IsNested);
 			Looper.Clear();
 			ResourceIdManager.UpdateIdValues();
 			Type launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
@@ -51,7 +49,8 @@ namespace Android.Runtime
 	{
 		static bool updated;
 
-		internal static Type Resource => Device.App.GetTypes().First(t => t.Name == "Resource" && !t.IsNested);
+		/// <summary>The app's generated R, found once when the device launches the app.</summary>
+		internal static Type Resource;
 
 		public static void UpdateIdValues()
 		{
@@ -61,7 +60,7 @@ namespace Android.Runtime
 			Resource.GetMethod("UpdateIdValues").Invoke(null, null);
 		}
 
-		internal static int Id(string kind, string name) => (int)Resource.GetNestedType(kind).GetField(name).GetValue(null);
+		public static int Id(string kind, string name) => (int)Resource.GetNestedType(kind).GetField(name).GetValue(null);
 
 		public static string NameOf(string kind, int id) => Resource.GetNestedType(kind).GetFields().FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name;
 	}

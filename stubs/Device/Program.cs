@@ -18,7 +18,7 @@ Console.WriteLine("commands: tab N | tap ID | link URL | type ID TEXT | key ID e
 
 View Find(string name)
 {
-	int id = (int)typeof(FenriTec.Resource.Id).GetField(name).GetValue(null);
+	int id = ResourceIdManager.Id("Id", name);
 	return main.CurrentActivity.FindViewById<View>(id) ?? main.FindViewById<View>(id);
 }
 
