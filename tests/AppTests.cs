@@ -67,6 +67,12 @@ namespace FenriTec.Tests
 			main.TabHost.TabWidget.GetChildAt(1).PerformClick();
 			Looper.RunFor(1000);
 			Assert.Equal(AppCore.Settings.LatestPageUrl, Page(main).Url);
+			// Once the app is finished, its tabs take no reload.
+			main.Finish();
+			MainActivity.reloadCurrentView = true;
+			Looper.RunFor(1000);
+			Assert.True(MainActivity.reloadCurrentView);
+			MainActivity.reloadCurrentView = false;
 		}
 
 		[Fact]

@@ -7,9 +7,9 @@ namespace AppCore
 
         #region AppEnvironment
 
-        public static int AppEnvironment = AppEnvironmentDev;
         public static int AppEnvironmentDev = 1;
         public static int AppEnvironmentProd = 2;
+        public static int AppEnvironment = AppEnvironmentDev;
 
         #endregion
 

@@ -169,6 +169,13 @@ namespace FenriTec
 			handler.PostDelayed(OnTimer, 10);
 		}
 		
+		protected override void OnDestroy()
+		{
+			handler.RemoveCallbacks(OnTimer);
+			
+			base.OnDestroy();
+		}
+		
 		private class AZoWebViewClient : WebViewClient
 		{
 			public override bool ShouldOverrideUrlLoading(WebView view, string url) 

@@ -306,7 +306,7 @@ namespace FenriTec
 			
 			// translation animation
 			
-			float dest = max - 80;
+			float dest = max - 40;
 			currentTop = Convert.ToInt32(max);
 			
 			TranslateAnimation slide = new TranslateAnimation(0, 0, 0, dest);

@@ -203,6 +203,13 @@ namespace FenriTec
 			handler.PostDelayed(OnTimer, 10);
 		}
 		
+		protected override void OnDestroy()
+		{
+			handler.RemoveCallbacks(OnTimer);
+			
+			base.OnDestroy();
+		}
+		
 		private void PerformSearch()
 		{
 			uiTxtSearch.ClearFocus();

@@ -74,8 +74,8 @@ namespace FenriTec
 				return;
 			}
 				
-			// The tweet text comes only from the store link; the page url and title are not passed
-			// to ComposeTweet.
+			// ComposeTweet reads the page title and url from ShareTitle and ShareUrl; only the store
+			// link is passed.
 			string content = AppCore.Settings.ComposeTweet(AppCore.Settings.StoreUrlGooglePlay);
 			
 			string locationUri = string.Format("https://twitter.com/intent/tweet?text=" + URLEncoder.Encode(content));

@@ -94,6 +94,13 @@ namespace Android.App
 		{
 		}
 
+		/// <summary>Destroys the activity at once.</summary>
+		public void Finish() => OnDestroy();
+
+		protected virtual void OnDestroy()
+		{
+		}
+
 		public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
 
 		public void SetContentView(int layoutResId) => Window.DecorView = LayoutInflater.Inflate(this, ResourceIdManager.NameOf("Layout", layoutResId));
@@ -107,6 +114,9 @@ namespace Android.App
 	{
 		public TabHost TabHost => (TabHost)Window.DecorView.Find(v => v is TabHost);
 		public Activity CurrentActivity => TabHost.CurrentActivity;
+
+		/// <summary>The tabs' activities are destroyed with the activity that holds them.</summary>
+		protected override void OnDestroy() => TabHost.FinishActivities();
 	}
 }
 
@@ -264,6 +274,12 @@ namespace Android.OS
 				queue.Add((Now + delay, seq++, work));
 		}
 
+		internal static void Remove(Action work)
+		{
+			lock (queue)
+				queue.RemoveAll(q => q.work == work);
+		}
+
 		internal static void Clear()
 		{
 			lock (queue)
@@ -296,6 +312,8 @@ namespace Android.OS
 			Looper.Post(r, delayMillis);
 			return true;
 		}
+
+		public void RemoveCallbacks(Action r) => Looper.Remove(r);
 	}
 }
 

@@ -281,6 +281,8 @@ namespace Android.Widget
 				SetCurrentTab(0);
 		}
 
+		internal void FinishActivities() => tabs.ForEach(t => t.activity?.Finish());
+
 		public void SetCurrentTabByTag(string tag) => SetCurrentTab(tabs.FindIndex(t => t.Tag == tag));
 
 		public void SetCurrentTab(int index)
