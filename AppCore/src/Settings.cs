@@ -210,7 +210,7 @@ namespace AppCore
                 "\n" +
                 shareUrl + "\n" +
                 "\n" +
-                "Sent via the \"" + Settings.FullAppName + "\" app, for " + platform + ":" + "\n" + (storeUrl) + "\n";
+                "Sent via the \"" + Settings.FullAppName + "\" app, for " + platform + ":" + "\n" + storeUrl + "\n";
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace AppCore
         public static String ComposeTweet(String storeUrl)
         {
             String tweet = Settings.ShareTitle + " " + MakeShareUrl(Settings.ShareUrl);
-            String limitedStoreSpace = " via Spectroscopy app " + (storeUrl);
+            String limitedStoreSpace = " via Spectroscopy app " + storeUrl;
 
             // The store text is added only when the title is under 70 characters, leaving room for
             // the link.

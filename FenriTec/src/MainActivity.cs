@@ -86,9 +86,9 @@ namespace FenriTec
 				AppCore.Settings.LatestPageTitle
 			  );
 			
-			// VersionName is URL-encoded because it carries a space and parentheses, e.g. "1.2
-			// (Android)" becomes "1.2+%28Android%29".
-			string version = System.Net.WebUtility.UrlEncode(PackageManager.GetPackageInfo(PackageName, 0).VersionName.ToString() + " (Android)");
+			// VersionName is URL-encoded because it carries a space, e.g. "1.2 (Android)" becomes
+			// "1.2+(Android)".
+			string version = System.Net.WebUtility.UrlEncode(PackageManager.GetPackageInfo(PackageName, 0).VersionName + " (Android)");
 			// Appends with "&", so AboutPageUrl must already contain a query string.
 			string aboutUrl = AppCore.Settings.AboutPageUrl + "&version=" + version;
 		
@@ -294,8 +294,8 @@ namespace FenriTec
 			Handler handler = new Handler();
 			handler.PostDelayed(HardSetSocialTop, 200);
 			
-			Handler handler2 = new Handler();
-			handler2.PostDelayed(DoAnimateDown, 310);
+			Handler downHandler = new Handler();
+			downHandler.PostDelayed(DoAnimateDown, 310);
 		}
 		
 		public static void DoAnimateDown()
@@ -360,9 +360,7 @@ namespace FenriTec
 			uiViewSocialSetLayoutParams.AddRule(LayoutRules.CenterInParent);
 			uiViewSocialSetLayoutParams.AddRule(LayoutRules.AlignParentTop);
 			
-			int valuePx = Convert.ToInt32(currentTop);
-			
-			uiViewSocialSetLayoutParams.TopMargin = valuePx;
+			uiViewSocialSetLayoutParams.TopMargin = currentTop;
 			uiViewSocialSet.LayoutParameters = uiViewSocialSetLayoutParams;	
 		}
 		

@@ -167,7 +167,7 @@ namespace FenriTec
 			
 			// Result pages containing "search.asp" count as a start page, so back and share stay
 			// hidden there.
-			if (url == baseUrl || url.ToLower().StartsWith("mailto") || url.ToString().ToLower().Contains("search.asp") == true)
+			if (url == baseUrl || url.ToLower().StartsWith("mailto") || url.ToLower().Contains("search.asp"))
 			{
 				uiBtnBack.Visibility = ViewStates.Invisible;
 				uiBtnEmail.Visibility = ViewStates.Invisible;

@@ -139,15 +139,15 @@ namespace FenriTec
 				string locationUri = string.Format("http://www.facebook.com/sharer/sharer.php?u=" + URLEncoder.Encode(url));
 				intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(locationUri));
 	
-				IList<ResolveInfo> info = packageManager.QueryIntentActivities(intent, 0);
+				IList<ResolveInfo> sharerList = packageManager.QueryIntentActivities(intent, 0);
 		
-				foreach(ResolveInfo info2 in info)
+				foreach(ResolveInfo info in sharerList)
 			    {
 		        	// The web sharer link is still sent to a Facebook app if one handles that view
 		        	// intent.
-		        	if (info2.ActivityInfo.PackageName.ToLower().StartsWith("com.facebook"))
+		        	if (info.ActivityInfo.PackageName.ToLower().StartsWith("com.facebook"))
 					{
-						intent.SetPackage(info2.ActivityInfo.PackageName);
+						intent.SetPackage(info.ActivityInfo.PackageName);
 					}
 				}
 			}
